@@ -576,6 +576,12 @@ namespace KBpGapLiBD
             // endpoint after a failure.
             g_valueA = valueA;
             g_valueB = valueB;
+            // The channel being replaced, often faulted, is aborted so that its session and socket
+            // are released.
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new ServiceWrapper<IKBpGapLiWCF>(valueA,valueB).Channel;
         }
 
