@@ -22,7 +22,7 @@ namespace KBpGapLiBD
         /// This must be called before any other member, because it creates the channel that every
         /// call goes through.
         /// </summary>
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
 
         /// <summary>
         /// A return value of 1 means the login failed. The reconnect logic relies on that meaning.

@@ -31,8 +31,8 @@ namespace KBpGapLiBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
 
         #endregion
         #region Metodos
@@ -561,7 +561,7 @@ namespace KBpGapLiBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA,g_valueB);
+            Set_Appserver(g_host,g_port);
             // ProgramLogin returns 0 when the communication fails again. That case is not treated
             // as an error here, so the retried call that follows may fail on its own.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -570,19 +570,19 @@ namespace KBpGapLiBD
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
             // These values are kept so that InicializaServer can rebuild the channel to the same
             // endpoint after a failure.
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             // The channel being replaced, often faulted, is aborted so that its session and socket
             // are released.
             if (com != null)
             {
                 ((IClientChannel)com).Abort();
             }
-            com = new ServiceWrapper<IKBpGapLiWCF>(valueA,valueB).Channel;
+            com = new ServiceWrapper<IKBpGapLiWCF>(host,port).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)

@@ -11,16 +11,16 @@ namespace KactusDiscovery
     #endregion
 
     /// <summary>
-    /// Makes the net.tcp channel of the contract T to the application server at host valueA and
-    /// port valueB, at the address named after the contract.
+    /// Makes the net.tcp channel of the contract T to the application server at host and port,
+    /// at the address named after the contract.
     /// </summary>
     public class ServiceWrapper<T>
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
-            EndpointAddress address = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name);
+            EndpointAddress address = new EndpointAddress("net.tcp://" + host + ":" + port + "/" + typeof(T).Name);
             Channel = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), address).CreateChannel();
         }
     }
