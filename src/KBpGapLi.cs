@@ -461,8 +461,7 @@ namespace KBpGapLiBD
             {
                 object[] pIn = (object[])pDataIN;
 
-                int lngret = com.GenerarRMT(pIn);
-                return lngret;
+                return com.GenerarRMT(pIn);
             }
             catch (FaultException fault)
             {
